@@ -35,8 +35,13 @@ public class GameFSM : MonoBehaviour
 		var s1 = new PreparingGame();
 		s1.AddTransition(Transition.ToPrepareToShoot, StateID.PreparingToShoot);
 
+		var s2 = new PreparingToShoot();
+		s2.AddTransition(Transition.ToShoot, StateID.BulletRunning);
+
 		this.fsm = new FSMSystem ();
 		this.fsm.AddState (s1);
+		this.fsm.AddState (s2);
+		this.fsm.AddState (new BulletRunning ());
 	}
 
 	public void FixedUpdate()
@@ -87,7 +92,7 @@ public class GameFSM : MonoBehaviour
 
 		public PreparingToShoot()
 		{
-			stateID = StateID.PreparingGame;
+			stateID = StateID.PreparingToShoot;
 		}
 
 		public override void Reason(GameObject player, GameObject gameController)

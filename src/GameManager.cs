@@ -403,7 +403,9 @@ public class GameManager : MonoBehaviour
         }
         else if(_googleAdsInterstitial.CanShow())
         {
+            // State_Interstitial goes on to GameOver once the ad has closed.
             StartCoroutine (State_Interstitial());
+            yield break;
         }
 
         StartCoroutine (State_GameOver());
