@@ -51,6 +51,18 @@ public class ComponentTests
 	}
 
 	[Fact]
+	public void Job13_FSMSystemRefusesATransitionToAStateThatIsNotRegistered ()
+	{
+		FSMSystem fsm = new FSMSystem ();
+		FSMState preparingGame = new GameFSM.PreparingGame ();
+		preparingGame.AddTransition (Transition.ToPrepareToShoot, StateID.PreparingToShoot);
+		fsm.AddState (preparingGame);
+		string log = Run (() => { }, frame => fsm.PerformTransition (Transition.ToPrepareToShoot), 1);
+		Assert.Same (preparingGame, fsm.CurrentState);
+		Assert.Contains ("PreparingToShoot, which is not registered", log);
+	}
+
+	[Fact]
 	public void Job14_BulletFireTurnsOffAtTheEndOfItsAnimation ()
 	{
 		GameObject fire = null;
