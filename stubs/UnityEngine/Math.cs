@@ -76,11 +76,6 @@ namespace UnityEngine
 
 		public static implicit operator N.Vector3 (Vector3 v) { return new N.Vector3 (v.x, v.y, v.z); }
 		public static implicit operator Vector3 (N.Vector3 v) { return new Vector3 (v.X, v.Y, v.Z); }
-
-		public override string ToString ()
-		{
-			return string.Format ("({0:F2}, {1:F2}, {2:F2})", x, y, z);
-		}
 	}
 
 	public struct Quaternion
