@@ -259,8 +259,9 @@ public class Bullet : MonoBehaviour {
 
 
 
-			// Success means the tip was within 0.1 of the inner shield.
-			if (_lengthToRemove <= _minimumLengthToRemove) {
+			// Success means the tip was within 0.1 of the inner shield, read from the tip itself: the
+			// clamp above may have shrunk _lengthToRemove.
+			if (Mathf.Abs (tipDistance - innerShieldRadius) <= _minimumLengthToRemove) {
 
 				_successCounter++;
 				_lastSuccessHistory = 0;

@@ -91,7 +91,7 @@ public class CharacterInfo : MonoBehaviour
 
 		// Only restarts the pulse from the Idle state, so rapid scoring does not retrigger it
 		// mid-animation.
-		if (_scoreHudAnimator.GetCurrentAnimatorStateInfo(0).IsName("Idle")) {
+		if (animate && _scoreHudAnimator.GetCurrentAnimatorStateInfo(0).IsName("Idle")) {
 			_scoreHudAnimator.SetTrigger ("start");
 		}
 	}

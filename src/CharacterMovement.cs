@@ -41,6 +41,7 @@ public class CharacterMovement : MonoBehaviour
 	public void Reset()
 	{
 		transform.rotation = Quaternion.Euler(Vector3.forward);
+		_rotatingToBullet = false;
 	}
 
 	public void PrepareForShoot()

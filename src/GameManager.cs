@@ -57,10 +57,14 @@ public class GameManager : MonoBehaviour
     private short _exitKeyCounter = 0;
     private float _exitKeyToastDuration;
     /// <summary>
-    /// Stays true for 0.4 s after the first Escape. Input.GetKey reports true on every fixed step
-    /// while the key is held, so without this guard one long press could count as two and quit.
+    /// Stays true for 0.4 s after the first Escape, so a second press counts only after that.
     /// </summary>
     private bool _exitDelayFlag = false;
+    /// <summary>
+    /// Escape at the last fixed step. Input.GetKey reports true on every fixed step while the key is
+    /// held, so a press counts only where the key was up before, and one long press counts once.
+    /// </summary>
+    private bool _exitKeyWasDown = false;
     private float _GeneralToastDuration;
 
     private const string LEADERBOARD_NAME = "leaderboard_best_scores";
@@ -132,7 +136,8 @@ public class GameManager : MonoBehaviour
     {
         // Quitting takes two Escape presses. Example: a press at 0 s shows a toast; a press at 1 s
         // quits; a press at 2.5 s comes after the 2 s reset and counts as a new first press.
-        if (Input.GetKey (KeyCode.Escape) && !_exitDelayFlag)
+        bool exitKeyDown = Input.GetKey (KeyCode.Escape);
+        if (exitKeyDown && !_exitKeyWasDown && !_exitDelayFlag)
         {
             _exitKeyCounter++;
             if (_exitKeyCounter == 1)
@@ -151,6 +156,7 @@ public class GameManager : MonoBehaviour
                 Application.Quit();
             }
         }
+        _exitKeyWasDown = exitKeyDown;
     }
 
     public IEnumerator ResetExitDelayFlag()
@@ -183,6 +189,9 @@ public class GameManager : MonoBehaviour
     public void RestartGame()
     {
         StopAllCoroutines();
+        // The exit-key resets were stopped too: the Back key starts again from a first press.
+        _exitKeyCounter = 0;
+        _exitDelayFlag = false;
         StartCoroutine(State_PreparingGame());
         _gameOverCanvasGroup.alpha = 0;
         FireBullet();
@@ -654,7 +663,7 @@ public class GameManager : MonoBehaviour
         AppData.Instance.DebugLog ("STATE: " + _currentState);
 
         // Chain: connect, load leaderboards, submit, then show. OnScoreSubmited, a failed
-        // connection or a failed load clears this flag.
+        // connection, a failed load or a missing leaderboard clears this flag.
         _WaitingForGGS = true;
 
         if (SA_Singleton<GooglePlayConnection>.Instance.IsConnected)
@@ -691,6 +700,9 @@ public class GameManager : MonoBehaviour
     {
         // Ends the GameOver loop before the new game starts.
         StopAllCoroutines ();
+        // The exit-key resets were stopped too: the Back key starts again from a first press.
+        _exitKeyCounter = 0;
+        _exitDelayFlag = false;
         StartCoroutine (State_PreparingGame ());
     }
 
@@ -721,6 +733,9 @@ public class GameManager : MonoBehaviour
         
         // Ends the GameOver loop so it cannot start a game while the leaderboard request runs.
         StopAllCoroutines ();
+        // The exit-key resets were stopped too: the Back key starts again from a first press.
+        _exitKeyCounter = 0;
+        _exitDelayFlag = false;
         StartCoroutine (State_GoogleGameServices ());        
         
     }
@@ -793,6 +808,7 @@ public class GameManager : MonoBehaviour
             else
             {
                 AppData.Instance.DebugLog ("Leader boards loaded, " + LEADERBOARD_ID + " not found in leader boards list");
+                _WaitingForGGS = false;
             }
         }
         else 

@@ -83,7 +83,7 @@ public class ShieldInner : MonoBehaviour
 
     private void SetTraceRadius(float newRadius)
     {
-        _goShieldTrace.transform.localScale = new Vector3 (newRadius / GetComponent<CircleCollider2D> ().radius, newRadius / GetComponent<CircleCollider2D> ().radius, 1);
+        _goShieldTrace.transform.localScale = new Vector3 (newRadius / _goShieldTrace.GetComponent<CircleCollider2D> ().radius, newRadius / _goShieldTrace.GetComponent<CircleCollider2D> ().radius, 1);
     }
 
     public bool IsAnimating()

@@ -84,6 +84,24 @@ public class JobTests
 	}
 
 	[Fact]
+	public void Job4_AShortBulletWhoseTipIsFarFromTheInnerShieldIsCutNotASuccess ()
+	{
+		using (Game game = new Game ())
+		{
+			game.Do ("tap");
+			game.Do ("wait 0.1");
+			// A ring of 0.15 from 3.05 to 3.2, a bullet of 0.15 whose tip is 0.125 inside the inner shield.
+			game.Do ("call SetDefaultShieldWidth 0.15");
+			game.Do ("call SetDefaultBulletSpeed 1");
+			game.Do ("tap");
+			game.Do ("wait 0.2");
+			Assert.Contains ("Sound: cutpip2.wav", game.TapAtTip (2.925f, 1));
+			game.Do ("wait 1.2");
+			Assert.Equal ("1", game.Text ("TxtScore"));
+		}
+	}
+
+	[Fact]
 	public void Job5_WithoutATapTheBulletHitsTheCharacter ()
 	{
 		using (Game game = new Game ().Play ())
