@@ -96,18 +96,12 @@ public class GameCharacterController : MonoBehaviour
 
 	public float GetShieldWidth()
 	{
-		float difference = 1f;
-		difference = this._shieldOuter.GetRadius () - this._shieldInner.GetRadius ();
-
-		return difference;
+		return this._shieldOuter.GetRadius () - this._shieldInner.GetRadius ();
 	}
 
 	public float GetInitialWidth()
 	{
-		float difference = this._shieldOuter.GetInitialRadius () - this._shieldInner.GetInitialRadius ();
-
-		return difference;
-
+		return this._shieldOuter.GetInitialRadius () - this._shieldInner.GetInitialRadius ();
 	}
 
 	public float GetInitialInnerShieldRadius()
